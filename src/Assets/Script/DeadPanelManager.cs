@@ -1,0 +1,50 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+
+public class DeadPanelManager : SingletonMonoBehaviour<DeadPanelManager> {
+
+	public Image Panel;
+	public bool Initialized = false;
+	public Vector3 PanelHidePos;
+	public Coroutine c_PanelMove;
+	protected override void Awake () {
+		Initialize ();
+	}
+
+	public void Initialize () {
+		if (Initialized) {
+			return;
+		}
+		Panel.gameObject.SetActive (false);
+		PanelHidePos = Panel.rectTransform.localPosition;
+		Initialized = true;
+	}
+
+	public void Show( bool ShowOrHide ) {
+		if (ShowOrHide) {
+			World.Ins.Music.Stop ();
+			World.Ins.celebrate.Play ();
+		}
+		if (c_PanelMove != null) {
+			StopCoroutine (c_PanelMove);
+		}
+		c_PanelMove = StartCoroutine (PanelMove (ShowOrHide));
+	}
+
+	private IEnumerator PanelMove(bool show){
+
+		Panel.gameObject.SetActive (true);
+		Vector3 target = show ? Vector3.zero : PanelHidePos;
+		float lerpValue = 0;
+		while (lerpValue < 1f) {
+			lerpValue += Time.deltaTime * 2;
+			lerpValue = lerpValue >= 1 ? 1 : lerpValue;
+			Panel.rectTransform.localPosition = Vector3.Lerp (Panel.rectTransform.localPosition, target, lerpValue);
+			yield return null;
+		}
+
+		if( !show )
+			Panel.gameObject.SetActive (false);
+	}
+}

@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class FlameThrower : Arm
+{
+    public ParticleSystem particle;
+    public AudioSource audioSource;
+    public float UseDurability = 0.1f;
+
+    public void Awake()
+    {
+        Initialized = false;
+        Initialize();
+    }
+
+    public override void Initialize()
+    {
+        if (Initialized) return;
+        itemType = ItemType.FlameThrower;
+        uiType = UIType.FireArm;
+        base.Initialize();
+        Initialized = true;
+    }
+
+    public override void Update()
+    {
+        if (!Initialized)
+        {
+            return;
+        }
+
+        base.Update();
+    }
+
+    public override void InputAim(bool value)
+    {
+        //エイム入力
+        DavidController.Ins.Aiming = value;
+        CameraScript.Ins.SetFOV(value ? 40f : 60f);
+        SiteManager.Ins.SetSite(value ? AmingSite : UsuallySite);
+    }
+
+    public override void InputFire(bool value)
+    {
+        //発射入力
+        if (value)
+        {
+            if (Durability < UseDurability)
+            {
+                InputProxy.Ins.InputFire(false);
+                return;
+            }
+            audioSource.Play();
+        }
+        else
+        {
+            audioSource.Stop();
+        }
+    }
+
+    public override void HoldingFire()
+    {
+        if (Durability < UseDurability)
+        {
+            InputProxy.Ins.InputFire(false);
+        }
+        if (!FireInterval.IsTimeHasCome(Time.deltaTime)) return;
+
+        particle.Emit(1);
+        Dictionary<string, Enemy> dic = SiteManager.Ins.GetLockedEnemys();
+        foreach (KeyValuePair<string, Enemy> item in dic)
+        {
+            Vector3 a = item.Value.transform.position - this.transform.position;
+            a.Normalize();
+            item.Value.GetDamage(UsePower, a * 10f);
+        }
+    }
+}
