@@ -1,0 +1,11 @@
+public enum UIType {
+	NoArm,
+	ThrowArm,
+	AttackArm,
+	FireArm,
+	NoAimFireArm,
+	Sniper,
+	Car,
+	Tank,
+	AirPlane,
+}

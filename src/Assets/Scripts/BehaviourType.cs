@@ -1,0 +1,4 @@
+public enum BehaviourType {
+	RandomWalk,
+	ChaseAndFight,
+}

@@ -1,0 +1,7 @@
+public enum EnemyAnimType {
+	Idle,
+	Walk,
+	Run,
+	Attack,
+	Hit,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LODs
+{
+    public float near;
+    public Mesh mesh;
+}

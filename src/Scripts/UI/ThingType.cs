@@ -1,0 +1,7 @@
+public enum ThingType
+{
+    Null,
+    Enemy = Null,
+    Arm,
+    Vehicle,
+}
