@@ -406,7 +406,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(flags))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     object v = f.GetValue(from);
                     if (TryMap(v, f.FieldType, map, out object mapped)) f.SetValue(to, mapped);
