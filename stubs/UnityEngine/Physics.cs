@@ -290,7 +290,8 @@ namespace UnityEngine
             return d;
         }
 
-        /// <summary>Pushes the body out along the shallowest axis, stops it along that axis and rubs it along the others.</summary>
+        /// <summary>Pushes the body out along the shallowest axis, stops it along that axis and rubs it along the others
+        /// in proportion to the push (Coulomb friction).</summary>
         static void PushOut(Rigidbody b, Collider c, Collider s, float dt)
         {
             Bounds cb = c.bounds, sb = s.bounds;
@@ -310,7 +311,7 @@ namespace UnityEngine
             float into = Vector3.Dot(v, n);
             if (into < 0) v -= n * into;
             Vector3 along = v - n * Vector3.Dot(v, n);
-            float rub = Friction * gravity.magnitude * dt;
+            float rub = Friction * (Mathf.Max(-into, 0) + gravity.magnitude * dt);
             v -= along.magnitude <= rub ? along : along.normalized * rub;
             b.velocity = v;
             if (n.y > 0.5f) b.angularVelocity *= Mathf.Clamp01(1 - 5 * dt);

@@ -171,7 +171,6 @@ public class ArmManager : SingletonMonoBehaviour<ArmManager>
             NoIK = true;
             SingletonMonoBehaviour<DavidController>.Ins.Anim.SetTrigger("Throw");
         }
-        ThrowElapsed = 0;
         ClearTrajectories();
 
     }
