@@ -571,7 +571,7 @@ public static class MainScene
         panel.itemType = type;
         panel.PanelImage = image;
         Transform t = image.transform;
-        panel.ItemImage = Img("Icon." + type, t, Center, new Vector2(0, 130), new Vector2(160, 120), false);
+        panel.ItemImage = Img("Icon." + type, t, Center, new Vector2(0, 130), new Vector2(160, 120));
         panel.LevelText = Label("Level." + type, t, Center, new Vector2(0, 180), "");
         panel.TitleText = Label("Title." + type, t, Center, new Vector2(0, 50), "");
         panel.InfoText = Label("Info." + type, t, Center, new Vector2(0, -40), "");
