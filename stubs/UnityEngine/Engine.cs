@@ -263,9 +263,11 @@ namespace UnityEngine
         bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
     }
 
+    /// <summary>A screen-space canvas that scales with the screen's width, as a CanvasScaler for 1920 x 1080 does.</summary>
     public class Canvas : Behaviour
     {
-        public float scaleFactor = 1;
+        public const float ReferenceWidth = 1920;
+        public float scaleFactor => Screen.width / ReferenceWidth;
     }
 
     public static class RectTransformUtility

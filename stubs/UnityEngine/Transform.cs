@@ -1,5 +1,6 @@
 // The Unity stand-in: Transform and RectTransform, written for the game's scripts. World poses follow the
-// parents (scale is kept, not applied); a RectTransform's place follows its anchors in its parent's size.
+// parents (scale is kept, not applied); a RectTransform's place follows its anchors in its parent's size,
+// and a canvas scales with the screen.
 using System.Collections;
 using System.Collections.Generic;
 using UnityStandIn;
@@ -20,9 +21,12 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => m_Parent == null ? localPosition : m_Parent.position + m_Parent.rotation * localPosition;
-            set => localPosition = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * (value - m_Parent.position);
+            get => m_Parent == null ? localPosition : m_Parent.position + m_Parent.rotation * (localPosition * m_Parent.ChildScale);
+            set => localPosition = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * (value - m_Parent.position) / m_Parent.ChildScale;
         }
+
+        /// <summary>How far a unit of a child's local position goes in the world: 1, but on a scaled canvas.</summary>
+        internal virtual float ChildScale => 1;
 
         public Quaternion rotation
         {
@@ -120,12 +124,14 @@ namespace UnityEngine
 
         bool IsScreen => m_Parent == null && gameObject.GetComponent<Canvas>() != null;
 
-        /// <summary>The rectangle's size: a canvas at the root fills the screen.</summary>
+        internal override float ChildScale => root.gameObject.GetComponent<Canvas>()?.scaleFactor ?? 1;
+
+        /// <summary>The rectangle's size: a canvas at the root fills the screen, in its scaled units.</summary>
         public Vector2 size
         {
             get
             {
-                if (IsScreen) return new Vector2(Screen.width, Screen.height);
+                if (IsScreen) return new Vector2(Screen.width, Screen.height) / ChildScale;
                 if (m_Parent is RectTransform p) return Vector2.Scale(anchorMax - anchorMin, p.size) + sizeDelta;
                 return sizeDelta;
             }

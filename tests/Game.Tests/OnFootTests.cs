@@ -123,7 +123,7 @@ public class OnFootTests : GameTest
         Assert.Equal(new Vector2(400, 400), SiteManager.Ins.myRect.sizeDelta);
 
         Play("drag Aim 100 0", "wait 1", "drop Aim");
-        Assert.Equal(6.7f, MainCamera.transform.eulerAngles.y, 0.5f);
+        Assert.Equal(7.5f, MainCamera.transform.eulerAngles.y, 0.5f);
 
         Play("up Aim", "wait 1");
         Assert.Equal(60, MainCamera.fieldOfView, 0.1f);

@@ -42,7 +42,7 @@ public class ShopAndSettingsTests : GameTest
         string shop = Play("wait 1", "screen");
 
         Assert.True(Y(Lines(moving, "image", "Item.Handgun")[0]) < Y(Lines(shop, "image", "Item.Handgun")[0]) - 100);
-        Assert.Equal(680, Y(Lines(shop, "image", "Item.Handgun")[0]));
+        Assert.Equal(658, Y(Lines(shop, "image", "Item.Handgun")[0]));
         Assert.Single(Lines(shop, "image", "Icon.Handgun"));
         Assert.Equal("Handgun icon", Find<ItemDefine>().GetIconFromItemType(ItemType.Handgun).name);
         Assert.Equal("Level0", Shown(shop, "Level.Handgun"));
