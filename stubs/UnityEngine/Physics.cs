@@ -130,6 +130,8 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const float Friction = 0.5f;
+        /// <summary>The share of the ground's rub that holds back a car rolling on its wheels.</summary>
+        public const float Rolling = 0.1f;
 
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
@@ -314,6 +316,15 @@ namespace UnityEngine
             v -= along.magnitude <= rub ? along : along.normalized * rub;
             b.velocity = v;
             if (n.y > 0.5f) b.angularVelocity *= Mathf.Clamp01(1 - 5 * dt);
+            if (n.y > 0.5f && b.GetComponent<UnityStandardAssets.Vehicles.Car.CarController>() != null)
+            {
+                // A car rolls on its wheels: along its heading the ground keeps only the wheels' share of the rub.
+                Vector3 heading = b.transform.forward;
+                heading.y = 0;
+                heading.Normalize();
+                Vector3 rubbed = along - (v - n * Vector3.Dot(v, n));
+                b.velocity += heading * Vector3.Dot(rubbed, heading) * (1 - Rolling);
+            }
         }
 
         static void Send(GameObject go, GameObject body, string message, object arg)
