@@ -131,7 +131,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const float Friction = 0.5f;
         /// <summary>The share of the ground's rub that holds back a car rolling on its wheels.</summary>
-        public const float Rolling = 0.1f;
+        public const float Rolling = 0.05f;
 
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 

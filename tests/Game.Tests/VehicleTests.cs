@@ -84,8 +84,8 @@ public class VehicleTests : GameTest
             Vehicle v = Spawn(type, new Vector3(0, 0, 6), 180);
             Take(v);
 
-            string screen = Play("down Accel", "wait 3", "screen");
-            Assert.InRange(Speed(v), 7, v.VehiclePower / 3.6f);
+            string screen = Play("down Accel", "wait 4", "screen");
+            Assert.InRange(Speed(v), 8, v.VehiclePower / 3.6f);
             Assert.True(v.transform.position.z < -5);
             Assert.Contains("rotation (0, 180, 0)", screen.Split('\n')[0]);
 
@@ -101,7 +101,7 @@ public class VehicleTests : GameTest
             Play("down " + Id(InputUIManager.Ins.Back), "wait 4");
             Assert.True(Speed(v) < -1);
 
-            Play("up " + Id(InputUIManager.Ins.Back), "click GetOff", "wait 3");
+            Play("up " + Id(InputUIManager.Ins.Back), "click GetOff", "wait 6");
             Assert.Null(DavidController.Ins.currentVehicle);
             Assert.True(v.rigid.velocity.magnitude < 0.1f);
         }
