@@ -95,9 +95,10 @@ public class VehicleTests : GameTest
             Assert.InRange(Mathf.DeltaAngle(CameraScript.Ins.transform.eulerAngles.y, yaw), -10, 10);
 
             float before = Speed(v);
-            Play("up Accel", "down " + Id(InputUIManager.Ins.Stop), "wait 0.5", "up " + Id(InputUIManager.Ins.Stop));
+            Play("up Accel", "down Stop", "wait 0.5", "up Stop");
             Assert.True(Speed(v) < before * 0.7f);
 
+            // The button by its id: the name Back first finds the bone of David's skeleton.
             Play("down " + Id(InputUIManager.Ins.Back), "wait 4");
             Assert.True(Speed(v) < -1);
 
