@@ -541,7 +541,7 @@ public static class MainScene
         vehicle.RidingDavid.GetComponent<MeshFilter>().sharedMesh = new Mesh("David");
         vehicle.RidingDavid.GetComponent<MeshRenderer>().sharedMaterial = new Material("David");
         vehicle.RidingDavid.SetActive(false);
-        vehicle.CameraPos = Obj("CameraPos", go.transform, new Vector3(0, size.y - 1, 1 - size.z / 2)).transform;
+        vehicle.CameraPos = Obj("CameraPos", go.transform, new Vector3(0, size.y, 1 - size.z / 2)).transform;
         vehicle.ShowInfoPos = Obj("InfoPos", go.transform, new Vector3(0, size.y + 0.5f, 0)).transform;
         vehicle.InSitePosList.Add(vehicle.ShowInfoPos);
         return go;

@@ -287,12 +287,11 @@ namespace UnityStandIn
             catch (FormatException) { Out.WriteLine("not a number: " + line.Trim()); }
         }
 
-        /// <summary>The active object of that name (or #id), in hierarchy order.</summary>
+        /// <summary>The active object of that name (or #id), in hierarchy order; on a clash, the one on the screen's UI.</summary>
         public static GameObject Find(string name)
         {
-            foreach (GameObject go in InHierarchyOrder())
-                if (name.StartsWith("#") ? "#" + go.id == name : go.name == name) return go;
-            return null;
+            Func<GameObject, bool> named = go => name.StartsWith("#") ? "#" + go.id == name : go.name == name;
+            return InHierarchyOrder().FirstOrDefault(go => go.transform is RectTransform && named(go)) ?? InHierarchyOrder().FirstOrDefault(named);
         }
 
         static IEnumerable<GameObject> InHierarchyOrder()

@@ -312,21 +312,21 @@ namespace UnityEngine
             Vector3 v = b.velocity;
             float into = Vector3.Dot(v, n);
             if (into < 0) v -= n * into;
-            Vector3 along = v - n * Vector3.Dot(v, n);
-            float rub = Friction * (Mathf.Max(-into, 0) + gravity.magnitude * dt);
-            v -= along.magnitude <= rub ? along : along.normalized * rub;
-            b.velocity = v;
-            if (n.y > 0.5f) b.angularVelocity *= Mathf.Clamp01(1 - 5 * dt);
+            Vector3 along = v - n * Vector3.Dot(v, n), rolling = Vector3.zero;
             if (n.y > 0.5f && b.GetComponent<UnityStandardAssets.Vehicles.Car.CarController>() != null)
             {
-                // A car rolls on its wheels: along its heading the ground keeps only the wheels' share of the rub.
+                // A car rolls on its wheels: along its heading the ground rubs only the wheels' share.
                 Vector3 heading = b.transform.forward;
                 heading.y = 0;
-                heading.Normalize();
-                Vector3 rubbed = along - (v - n * Vector3.Dot(v, n));
-                b.velocity += heading * Vector3.Dot(rubbed, heading) * (1 - Rolling);
+                rolling = heading.normalized * Vector3.Dot(along, heading.normalized);
+                along -= rolling;
             }
+            float rub = Friction * (Mathf.Max(-into, 0) + gravity.magnitude * dt);
+            b.velocity = v - Rub(along, rub) - Rub(rolling, rub * Rolling);
+            if (n.y > 0.5f) b.angularVelocity *= Mathf.Clamp01(1 - 5 * dt);
         }
+
+        static Vector3 Rub(Vector3 slide, float rub) => slide.magnitude <= rub ? slide : slide.normalized * rub;
 
         static void Send(GameObject go, GameObject body, string message, object arg)
         {

@@ -98,11 +98,10 @@ public class VehicleTests : GameTest
             Play("up Accel", "down Stop", "wait 0.5", "up Stop");
             Assert.True(Speed(v) < before * 0.7f);
 
-            // The button by its id: the name Back first finds the bone of David's skeleton.
-            Play("down " + Id(InputUIManager.Ins.Back), "wait 4");
+            Play("down Back", "wait 4");
             Assert.True(Speed(v) < -1);
 
-            Play("up " + Id(InputUIManager.Ins.Back), "click GetOff", "wait 6");
+            Play("up Back", "click GetOff", "wait 6");
             Assert.Null(DavidController.Ins.currentVehicle);
             Assert.True(v.rigid.velocity.magnitude < 0.1f);
         }
