@@ -210,7 +210,7 @@ public class EnemyTests : GameTest
     public void AKilledEnemyFallsAsARagDollAndItsCoinFliesToMoney()
     {
         Drop(ItemType.AssaultRifle);
-        Enemy hyena = Put(EnemyType.Hyena, 0.6f, 10);
+        Enemy hyena = Put(EnemyType.Hyena, 0.6f, 14);
         Play("down Fire", "wait 2", "up Fire");
         Assert.True(hyena == null);
         Assert.DoesNotContain(hyena, EnemyManager.Ins.Enemys.Values);
