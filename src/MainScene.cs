@@ -421,9 +421,9 @@ public static class MainScene
         if (type == EnemyType.Shark)
         {
             shark = go.AddComponent<SharkBehaviour>();
-            var rb = Body(go, 10, false);
-            rb.drag = 1;
-            rb.angularDrag = 3;
+            var rb = Body(go, 4, false);
+            rb.drag = 2;
+            rb.angularDrag = 2.5f;
         }
         else
         {
@@ -431,7 +431,7 @@ public static class MainScene
             go.AddComponent<NavMeshAgent>();
         }
         go.AddComponent<AudioSource>();
-        Box(go, new Vector3(0, size.y / 2, 0), size, true);
+        Box(go, new Vector3(0, size.y / 2, 0), size);
         go.AddComponent<LangText>().key = n;
 
         var animObj = Obj(n + "Anim", go.transform);

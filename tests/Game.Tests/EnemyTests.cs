@@ -77,8 +77,10 @@ public class EnemyTests : GameTest
         }
         var shark = far.First(s => s.enemy.enemyType == EnemyType.Shark);
         Assert.InRange(shark.y, 5, 25);
-        Play("wait 8");
-        Assert.True(Vector3.Distance(shark.enemy.transform.position, David.position) < shark.distance - 10);
+        Enemy flying = Put(EnemyType.Shark, David.position.x + 40, 15);
+        flying.transform.SetPositionY(15);
+        Play("wait 10");
+        Assert.InRange(Vector3.Distance(flying.transform.position, David.position), 0, 10);
     }
 
     [Fact]

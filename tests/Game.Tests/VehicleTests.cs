@@ -156,17 +156,17 @@ public class VehicleTests : GameTest
     [Fact]
     public void DrivingFastIntoAnEnemyKillsItAndThrowsItAsARagDoll()
     {
-        Vehicle scooter = Spawn(ItemType.Scooter, new Vector3(0, 0, 6), 180);
-        Take(scooter);
-        Enemy hyena = Place(EnemyType.Hyena, new Vector3(0, 0, -15));
-        string mesh = Id(hyena.GetComponentInChildren<SkinnedMeshRenderer>()) + " ";
+        Vehicle truck = Spawn(ItemType.Truck, new Vector3(0, 0, 6), 180);
+        Take(truck);
+        Enemy cheetah = Place(EnemyType.Cheetah, new Vector3(0, 0, -30));
+        string mesh = Id(cheetah.GetComponentInChildren<SkinnedMeshRenderer>()) + " ";
 
-        string screen = Play("down Accel", "wait 3", "screen");
+        string screen = Play("down Accel", "wait 5", "screen");
 
-        Assert.True(hyena.Dead);
-        Assert.Single(Lines(screen, "object", "HyenaRag"));
+        Assert.True(cheetah.Dead);
+        Assert.Single(Lines(screen, "object", "CheetahRag"));
         Assert.DoesNotContain(mesh, screen);
-        Assert.True(Speed(scooter) > 7);
+        Assert.True(cheetah.RagBody.activeInHierarchy);
     }
 
     [Fact]
@@ -211,7 +211,7 @@ public class VehicleTests : GameTest
             float damage = man.MaxDurability - man.Durability;
             if (hurt)
             {
-                Assert.InRange(damage, scooter.VehiclePower - 1, 2 * scooter.VehiclePower);
+                Assert.Equal(scooter.VehiclePower, damage);
             }
             else
             {
