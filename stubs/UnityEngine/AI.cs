@@ -27,13 +27,12 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public float acceleration = 8;
-        public float stoppingDistance;
 
         float currentSpeed;
         Vector3 m_Velocity;
 
         public bool hasPath { get; private set; }
-        public Vector3 destination { get; private set; }
+        Vector3 destination;
 
         public Vector3 velocity
         {
@@ -62,7 +61,7 @@ namespace UnityEngine.AI
             Vector3 pos = transform.position;
             pos.y = 0;
             Vector3 to = hasPath ? destination - pos : Vector3.zero;
-            if (!hasPath || to.magnitude <= Mathf.Max(stoppingDistance, 0.05f))
+            if (!hasPath || to.magnitude <= 0.05f)
             {
                 hasPath = false;
                 velocity = Vector3.zero;

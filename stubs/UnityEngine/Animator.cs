@@ -35,12 +35,7 @@ namespace UnityEngine
         public float moveSpeed;
     }
 
-    public struct AnimatorStateInfo
-    {
-        public int fullPathHash;
-        public float length;
-        public float normalizedTime;
-    }
+    public struct AnimatorStateInfo { }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
@@ -76,17 +71,14 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.Remove(name);
 
         public int GetLayerIndex(string layerName) => runtimeAnimatorController != null ? runtimeAnimatorController.layers.IndexOf(layerName) : -1;
         public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
-        public float GetLayerWeight(int layerIndex) => layerWeights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1 : 0;
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 p) => ikPositions[goal] = p;
         public void SetIKRotation(AvatarIKGoal goal, Quaternion r) => ikRotations[goal] = r;
         public void SetIKPositionWeight(AvatarIKGoal goal, float w) => ikWeights[goal] = w;
         public void SetIKRotationWeight(AvatarIKGoal goal, float w) => ikWeights[goal] = w;
-        public Vector3 GetIKPosition(AvatarIKGoal goal) => ikPositions.TryGetValue(goal, out Vector3 p) ? p : Vector3.zero;
 
         internal override bool Ticks => true;
 
@@ -146,13 +138,11 @@ namespace UnityEngine
             else Exit();
         }
 
-        AnimatorStateInfo Info => new AnimatorStateInfo { fullPathHash = current.name.GetHashCode(), length = current.length, normalizedTime = stateTime / current.length };
-
         void Enter(AnimatorState s)
         {
             current = s;
             stateTime = 0;
-            foreach (StateMachineBehaviour b in s.behaviours) Guard(() => b.OnStateEnter(this, Info, 0));
+            foreach (StateMachineBehaviour b in s.behaviours) Guard(() => b.OnStateEnter(this, new AnimatorStateInfo(), 0));
         }
 
         static void Guard(System.Action act)
@@ -164,10 +154,9 @@ namespace UnityEngine
         void Exit()
         {
             if (current == null) return;
-            AnimatorStateInfo info = Info;
             AnimatorState s = current;
             current = null;
-            foreach (StateMachineBehaviour b in s.behaviours) Guard(() => b.OnStateExit(this, info, 0));
+            foreach (StateMachineBehaviour b in s.behaviours) Guard(() => b.OnStateExit(this, new AnimatorStateInfo(), 0));
         }
     }
 }

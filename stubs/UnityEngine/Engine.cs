@@ -18,17 +18,14 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Log(message?.ToString() ?? "Null", false);
-        public static void LogWarning(object message) => Host.Log("Warning: " + message, false);
         public static void LogError(object message) => Host.Log("Error: " + message, true);
         public static void LogException(Exception e) => Host.Log("Exception: " + e, true);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class Resources
     {
         public static Object Load(string path) => Host.LoadResource(path);
-        public static T Load<T>(string path) where T : Object => Host.LoadResource(path) as T;
         public static void UnloadAsset(Object assetToUnload) { }
     }
 
@@ -59,7 +56,6 @@ namespace UnityEngine
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Prefs.TryGetValue(key, out string v) ? v : defaultValue;
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static void DeleteKey(string key) => Prefs.Remove(key);
         public static void DeleteAll() => Prefs.Clear();
 
         public static void Save()
@@ -74,13 +70,11 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; private set; } = true;
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate = 0)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -199,7 +193,6 @@ namespace UnityEngine
 
         public int numPositions { get => positionCount; set => positionCount = value; }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
         internal override string MeshName => "line of " + positions.Count;
     }
 
@@ -245,15 +238,9 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public bool playOnAwake;
         public bool isPlaying { get; private set; }
-        public int timesPlayed { get; private set; }
 
-        public void Play()
-        {
-            isPlaying = true;
-            timesPlayed++;
-        }
+        public void Play() => isPlaying = true;
 
         public void Stop() => isPlaying = false;
     }
@@ -284,8 +271,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
         public static Camera main

@@ -318,7 +318,7 @@ namespace UnityStandIn
         {
             GameObject go = Target(name);
             if (go == null) return;
-            var data = new PointerEventData(null) { position = go.transform.position, pointerEnter = go, pointerPress = go };
+            var data = new PointerEventData(null) { position = go.transform.position, pointerEnter = go };
             act(go, data);
         }
 
@@ -328,7 +328,7 @@ namespace UnityStandIn
             if (go == null) return;
             bool held = drags.TryGetValue(go, out Vector2 start);
             if (!held) start = go.transform.position;
-            var data = new PointerEventData(null) { position = start, pressPosition = start, pointerEnter = go, pointerDrag = go };
+            var data = new PointerEventData(null) { position = start, pointerEnter = go, pointerDrag = go };
             if (!held)
             {
                 drags[go] = start;
@@ -348,7 +348,7 @@ namespace UnityStandIn
                 return;
             }
             drags.Remove(go);
-            var data = new PointerEventData(null) { position = start, pressPosition = start, pointerEnter = go, pointerDrag = go };
+            var data = new PointerEventData(null) { position = start, pointerEnter = go, pointerDrag = go };
             Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
         }
 

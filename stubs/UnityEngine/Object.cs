@@ -128,8 +128,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value || destroyed) return;
@@ -214,7 +212,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public bool CompareTag(string t) => m_GameObject.tag == t;
 
         /// <summary>Runs once a frame, after the coroutines, for the engine's own working parts.</summary>
         internal virtual void EngineTick() { }
@@ -260,8 +257,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in coroutines.ToArray()) StopCoroutine(c);
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     /// <summary>The message methods that a script declares, found by name on its class or its bases.</summary>

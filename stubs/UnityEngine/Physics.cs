@@ -113,13 +113,11 @@ namespace UnityEngine
         public float distance;
         public Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public class Collision
     {
         public Collider collider;
-        public Vector3 relativeVelocity;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Rigidbody rigidbody => collider.attachedRigidbody;
@@ -261,13 +259,12 @@ namespace UnityEngine
                             }
                             continue;
                         }
-                        Vector3 relative = b.velocity;
                         PushOut(b, c, s, dt);
                         seenContacts.Add(pair);
                         if (contacts.Add(pair))
                         {
-                            Send(c.gameObject, b.gameObject, "OnCollisionEnter", new Collision { collider = s, relativeVelocity = relative });
-                            Send(s.gameObject, null, "OnCollisionEnter", new Collision { collider = c, relativeVelocity = -relative });
+                            Send(c.gameObject, b.gameObject, "OnCollisionEnter", new Collision { collider = s });
+                            Send(s.gameObject, null, "OnCollisionEnter", new Collision { collider = c });
                         }
                     }
                 }

@@ -14,8 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke()
         {
@@ -27,8 +25,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg)
         {
@@ -60,9 +56,7 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position;
         public Vector2 delta;
-        public Vector2 pressPosition;
         public GameObject pointerEnter;
-        public GameObject pointerPress;
         public GameObject pointerDrag;
         public Camera pressEventCamera => null;
     }
@@ -147,7 +141,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         [SerializeField] internal string m_Text = "";
-        public int fontSize = 14;
 
         public string text { get => m_Text; set => m_Text = value ?? ""; }
     }
@@ -157,10 +150,7 @@ namespace UnityEngine.UI
         public Color effectColor = new Color(0, 0, 0, 0.5f);
     }
 
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable = true;
-    }
+    public class Selectable : MonoBehaviour { }
 
     public class Button : Selectable, IPointerClickHandler
     {
@@ -170,7 +160,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable) onClick.Invoke();
+            onClick.Invoke();
         }
     }
 
@@ -195,7 +185,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable) isOn = !isOn;
+            isOn = !isOn;
         }
     }
 }
