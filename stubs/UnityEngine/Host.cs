@@ -44,13 +44,9 @@ namespace UnityStandIn
         /// <summary>Starts over: no objects, time 0, the random generator reseeded, the prefs read again.</summary>
         public static void Reset()
         {
-            foreach (GameObject root in Roots.ToArray()) DestroyNow(root);
-            Compact();
-            destroys.Clear();
-            drags.Clear();
+            ClearScene();
             scenes.Clear();
             resources.Clear();
-            pendingScene = null;
             frame = 0;
             Time.time = 0;
             Time.frameCount = 0;
@@ -63,6 +59,7 @@ namespace UnityStandIn
         }
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
+
         /// <summary>An asset that Resources.Load returns; a GameObject asset leaves the scene, as a prefab does.</summary>
         public static void RegisterResource(string path, Object asset)
         {
@@ -71,17 +68,14 @@ namespace UnityStandIn
             Roots.Remove(go);
             foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) Objects.Remove(t.gameObject);
         }
+
         internal static Object LoadResource(string path) => resources.TryGetValue(path, out Object o) ? o : null;
         internal static void RequestScene(string name) => pendingScene = name;
 
         /// <summary>Destroys every object and builds the scene; Awake runs once the builder has returned.</summary>
         public static void LoadScene(string name)
         {
-            pendingScene = null;
-            foreach (GameObject root in Roots.ToArray()) DestroyNow(root);
-            destroys.Clear();
-            drags.Clear();
-            Compact();
+            ClearScene();
             if (!scenes.TryGetValue(name, out Action build))
             {
                 Debug.LogError("Scene '" + name + "' is not registered");
@@ -91,6 +85,16 @@ namespace UnityStandIn
             try { build(); }
             finally { Building = false; }
             foreach (GameObject root in Roots.ToArray()) Wake(root);
+        }
+
+        /// <summary>Destroys every object and forgets what was pending for them.</summary>
+        static void ClearScene()
+        {
+            pendingScene = null;
+            foreach (GameObject root in Roots.ToArray()) DestroyNow(root);
+            destroys.Clear();
+            drags.Clear();
+            Compact();
         }
 
         internal static void AddObject(GameObject go)
