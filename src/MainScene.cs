@@ -205,7 +205,9 @@ public static class MainScene
         // The prefabs
         prefabManager.InfoText = Label("InfoText", prefabs, Center, Vector2.zero, "").gameObject;
         prefabManager.InfoText.AddComponent<Outline>();
+        prefabManager.InfoText.SetActive(false);
         prefabManager.TakeImage = Img("TakeImage", prefabs, Center, Vector2.zero, new Vector2(80, 80)).gameObject;
+        prefabManager.TakeImage.SetActive(false);
         prefabManager.Blood = Model("Blood", prefabs, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f));
         var blood = prefabManager.Blood.AddComponent<ParticleSystem>();
         blood.playOnAwake = true;

@@ -26,7 +26,7 @@ public class OnFootTests : GameTest
         Lines(screen, "text", name).Select(l => Regex.Match(l, @"#\d+ \(-?\d+, -?\d+\) (.*)$").Groups[1].Value.Trim()).ToArray();
 
     /// <summary>Takes the weapon whose take icon comes first on the screen.</summary>
-    void TakeFirst() => Play("down " + Id(Screen(), "image", "TakeImage(Clone)"), "wait 0.5");
+    void TakeFirst() => Play("down " + Id(Play("wait 0.1", "screen"), "image", "TakeImage(Clone)"), "wait 0.5");
 
     static string[] Controls(string screen) =>
         new[] { "Turn", "GetOff", "Aim", "Throw", "Attack", "Fire", "Left", "Right", "Accel", "Back", "Stop", "Move", "TankFire" }
