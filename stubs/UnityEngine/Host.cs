@@ -205,8 +205,6 @@ namespace UnityStandIn
         /// <summary>One frame: FixedUpdate, physics, Update (Start first), coroutines, engine parts, LateUpdate, destroys.</summary>
         public static void Step()
         {
-            Time.frameCount = frame;
-            Time.time = frame * FrameTime;
             MonoBehaviour[] all = behaviours.ToArray();
             foreach (MonoBehaviour mb in all)
                 if (mb.started && Running(mb)) Messages.Call(mb.messages.FixedUpdate, mb);
@@ -294,9 +292,12 @@ namespace UnityStandIn
         /// <summary>The active object of that name (or #id), in hierarchy order; on a clash, the one on the screen's UI.</summary>
         public static GameObject Find(string name)
         {
-            Func<GameObject, bool> named = go => name.StartsWith("#") ? "#" + go.id == name : go.name == name;
-            return InHierarchyOrder().FirstOrDefault(go => go.transform is RectTransform && named(go)) ?? InHierarchyOrder().FirstOrDefault(named);
+            return InHierarchyOrder().FirstOrDefault(go => go.transform is RectTransform && Named(go, name))
+                ?? InHierarchyOrder().FirstOrDefault(go => Named(go, name));
         }
+
+        /// <summary>Whether NAME, a name or #id, names the object.</summary>
+        static bool Named(GameObject go, string name) => name.StartsWith("#") ? "#" + go.id == name : go.name == name;
 
         static IEnumerable<GameObject> InHierarchyOrder()
         {
@@ -345,7 +346,7 @@ namespace UnityStandIn
 
         static void Drop(string name)
         {
-            GameObject go = Find(name) ?? drags.Keys.FirstOrDefault(g => !g.destroyed && ("#" + g.id == name || g.name == name));
+            GameObject go = Find(name) ?? drags.Keys.FirstOrDefault(g => !g.destroyed && Named(g, name));
             if (go == null || !drags.TryGetValue(go, out Vector2 start))
             {
                 Out.WriteLine("no finger on " + name);
@@ -360,16 +361,7 @@ namespace UnityStandIn
         static void Send<T>(GameObject go, Action<T> act) where T : IEventSystemHandler
         {
             for (Transform t = go.transform; t != null; t = t.parent)
-            {
-                var handlers = t.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
-                if (handlers.Length == 0) continue;
-                foreach (T h in handlers)
-                {
-                    try { act(h); }
-                    catch (Exception e) { Debug.LogException(e); }
-                }
-                return;
-            }
+                if (ExecuteEvents.Execute<T>(t.gameObject, null, (h, data) => act(h))) return;
         }
 
         static string F(float f, int digits) => f.ToString("F" + digits, CultureInfo.InvariantCulture);

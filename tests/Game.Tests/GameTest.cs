@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -43,6 +44,15 @@ public abstract class GameTest : IDisposable
     /// <summary>The screen's lines that start with that kind and name.</summary>
     protected static string[] Lines(string screen, string kind, string name) =>
         screen.Split('\n').Where(l => l.StartsWith(kind + " " + name + " ")).ToArray();
+
+    /// <summary>What the screen shows in each text of that name.</summary>
+    protected static string[] Texts(string screen, string name) =>
+        Lines(screen, "text", name).Select(l => Regex.Match(l, @"#\d+ \(-?\d+, -?\d+\) (.*)$").Groups[1].Value.Trim()).ToArray();
+
+    /// <summary>InputUIManager's buttons and the Move stick that the screen shows, in a fixed order.</summary>
+    protected static string[] Controls(string screen) =>
+        new[] { "Turn", "GetOff", "Aim", "Throw", "Attack", "Fire", "Left", "Right", "Accel", "Back", "Stop", "TankFire", "Move" }
+            .Where(b => Lines(screen, "image", b).Length > 0).ToArray();
 
     protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 

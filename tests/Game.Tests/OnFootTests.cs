@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -22,15 +21,8 @@ public class OnFootTests : GameTest
 
     static string Id(string screen, string kind, string name) => Lines(screen, kind, name)[0].Split(' ')[2];
 
-    static string[] Texts(string screen, string name) =>
-        Lines(screen, "text", name).Select(l => Regex.Match(l, @"#\d+ \(-?\d+, -?\d+\) (.*)$").Groups[1].Value.Trim()).ToArray();
-
     /// <summary>Takes the weapon whose take icon comes first on the screen.</summary>
     void TakeFirst() => Play("down " + Id(Play("wait 0.1", "screen"), "image", "TakeImage(Clone)"), "wait 0.5");
-
-    static string[] Controls(string screen) =>
-        new[] { "Turn", "GetOff", "Aim", "Throw", "Attack", "Fire", "Left", "Right", "Accel", "Back", "Stop", "Move", "TankFire" }
-            .Where(b => Lines(screen, "image", b).Length > 0).ToArray();
 
     [Fact]
     public void TheMoveStickWalksDavidForwardAndSidewaysUntilTheFingerLifts()

@@ -13,11 +13,7 @@ using Xunit;
 public class ShopAndSettingsTests : GameTest
 {
     /// <summary>What the screen shows for that text, or null when it is not shown.</summary>
-    static string Shown(string screen, string name)
-    {
-        string line = Lines(screen, "text", name).FirstOrDefault();
-        return line?.Substring(line.IndexOf(") ", line.IndexOf(" #")) + 2).TrimEnd();
-    }
+    static string Shown(string screen, string name) => Texts(screen, name).FirstOrDefault();
 
     static float Y(string line) => float.Parse(line.Split('(', ')')[1].Split(',')[1]);
 

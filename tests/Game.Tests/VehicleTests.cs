@@ -5,8 +5,6 @@ using Xunit;
 
 public class VehicleTests : GameTest
 {
-    static readonly string[] Buttons = { "Turn", "GetOff", "Aim", "Throw", "Attack", "Fire", "Left", "Right", "Accel", "Back", "Stop", "TankFire", "Move" };
-
     /// <summary>A vehicle from its prefab under Vehicles, as ItemPanel.TapPanel makes one, placed and turned.</summary>
     static Vehicle Spawn(ItemType type, Vector3 at, float yaw = 0)
     {
@@ -44,8 +42,6 @@ public class VehicleTests : GameTest
         return gun;
     }
 
-    static string Controls(string screen) => string.Join(" ", Buttons.Where(b => Lines(screen, "image", b).Length > 0));
-
     static float Speed(Vehicle v) => Vector3.Dot(v.rigid.velocity, v.transform.forward);
 
     [Fact]
@@ -71,7 +67,7 @@ public class VehicleTests : GameTest
             Assert.Empty(Lines(screen, "object", "Handgun(Clone)"));
             Assert.Equal(v.CameraPos, CameraScript.Ins.ChaseTransform);
             Assert.InRange(Vector3.Distance(Camera.main.transform.position, v.CameraPos.position), 2, 5);
-            Assert.Equal(controls, Controls(screen));
+            Assert.Equal(controls, string.Join(" ", Controls(screen)));
         }
     }
 
@@ -181,7 +177,7 @@ public class VehicleTests : GameTest
 
         string screen = Play("click GetOff", "wait 1", "screen");
         Assert.Null(DavidController.Ins.currentVehicle);
-        Assert.Equal("Turn Aim Throw Fire Move", Controls(screen));
+        Assert.Equal("Turn Aim Throw Fire Move", string.Join(" ", Controls(screen)));
         Assert.Single(Lines(screen, "object", "Handgun(Clone)"));
         Assert.Single(Lines(screen, "object", "DavidMesh"));
         Assert.InRange(DavidController.Ins.transform.position.y, 1, height);
