@@ -165,17 +165,21 @@ public static class MainScene
         sniperMask.D = Img("ScopeD", sniperMask.transform, Center, Vector2.zero, new Vector2(1920, 1080), false);
         sniperMask.A.color = sniperMask.D.color = new Color(0, 0, 0, 0);
 
-        // The shop
-        Btn("Shop", ui, TopRight, new Vector2(-100, -150), () => itemPanelManager.Show(true));
+        // The shop and the settings, over the mask that dims the game behind them
+        maskPanel.Panel = FullScreen("MaskPanel", ui);
+        maskPanel.HideColor = new Color(0, 0, 0, 0);
+        maskPanel.ShowColor = new Color(0, 0, 0, 0.6f);
+        maskPanel.Panel.color = maskPanel.HideColor;
+        Btn("Shop", ui, TopRight, new Vector2(-100, -150), () => { itemPanelManager.Show(true); maskPanel.Show(true); });
         itemPanelManager.Panel = Img("ItemPanel", ui, Center, new Vector2(0, -1300), new Vector2(1800, 1000), false);
         Transform shop = itemPanelManager.Panel.transform;
-        Btn("ShopClose", shop, TopRight, new Vector2(-60, -40), () => itemPanelManager.Show(false));
+        Btn("ShopClose", shop, TopRight, new Vector2(-60, -40), () => { itemPanelManager.Show(false); maskPanel.Show(false); });
         foreach (ItemType type in Enum.GetValues(typeof(ItemType))) ItemPanel(type, shop);
 
         // The settings
-        Btn("Setting", ui, TopRight, new Vector2(-100, -250), () => settingManager.Show(true));
+        Btn("Setting", ui, TopRight, new Vector2(-100, -250), () => { settingManager.Show(true); maskPanel.Show(true); });
         settingManager.SettingPanel = Img("SettingPanel", ui, Center, new Vector2(0, -1300), new Vector2(1400, 1000), false);
-        Btn("SettingClose", settingManager.SettingPanel.transform, TopRight, new Vector2(-60, -40), () => settingManager.Show(false));
+        Btn("SettingClose", settingManager.SettingPanel.transform, TopRight, new Vector2(-60, -40), () => { settingManager.Show(false); maskPanel.Show(false); });
         foreach (Action<Transform> group in groups) group(settingManager.SettingPanel.transform);
 
         // Reset, death, cheats and the fading panels
@@ -193,10 +197,6 @@ public static class MainScene
         reset.HideColor = new Color(0, 0, 0, 0);
         reset.ShowColor = new Color(0, 0, 0, 1);
         reset.Hint = Label("ResetHint", reset.Panel.transform, Center, Vector2.zero, "Resetting");
-        maskPanel.Panel = FullScreen("MaskPanel", ui);
-        maskPanel.HideColor = new Color(0, 0, 0, 0);
-        maskPanel.ShowColor = new Color(0, 0, 0, 0.6f);
-        maskPanel.Panel.color = maskPanel.HideColor;
         sceneMove.Mask = FullScreen("SceneMask", ui);
         sceneMove.Mask.color = Color.black;
         sceneMove.LoadText = Label("LoadText", sceneMove.Mask.transform, Center, Vector2.zero, "Loading");
@@ -583,7 +583,7 @@ public static class MainScene
         panel.ButtonText = Label("BuyText." + type, buy.transform, Center, Vector2.zero, "");
     }
 
-    /// <summary>A toggle "GROUP.SETTING" for each setting; turning one on turns the others off and applies it.</summary>
+    /// <summary>A toggle "GROUP.SETTING" for each setting; turning one on turns the others off and applies it; as in a toggle group, a tap can't turn off the one that is on.</summary>
     static void SettingGroup<T>(SettingGroup<T> group, SettingGroupType type, List<Action<Transform>> rows, params SettingType[] settings) where T : MonoBehaviour
     {
         group.settingGroupType = type;
@@ -599,7 +599,11 @@ public static class MainScene
                 group.SettingToggles.Add(new SettingToggle { settingType = settings[i], toggle = toggle });
                 toggle.onValueChanged.AddListener(on =>
                 {
-                    if (!on) return;
+                    if (!on)
+                    {
+                        if (!toggles.Exists(t => t.isOn)) toggle.SetIsOnWithoutNotify(true);
+                        return;
+                    }
                     foreach (Toggle other in toggles)
                         if (other != toggle) other.isOn = false;
                     group.ValueChanged(value);

@@ -391,6 +391,11 @@ namespace UnityStandIn
                     Toggle toggle = go.GetComponent<Toggle>();
                     sb.AppendLine("image " + go.name + " #" + go.id + " " + screenPos + (toggle != null ? toggle.isOn ? " on" : " off" : ""));
                 }
+                else if (image != null && image.enabled && image.color.a > 0)
+                {
+                    Vector2 size = image.rectTransform.size * go.transform.ChildScale;
+                    sb.AppendLine("image " + go.name + " #" + go.id + " " + screenPos + " size " + F(size.x, 0) + "x" + F(size.y, 0));
+                }
                 Renderer renderer = go.GetComponents<Renderer>().FirstOrDefault(x => x.enabled);
                 if (renderer != null && !(go.transform is RectTransform))
                     sb.AppendLine("object " + go.name + " #" + go.id + " (" + F(p.x, 1) + ", " + F(p.y, 1) + ", " + F(p.z, 1) + ") "

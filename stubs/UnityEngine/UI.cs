@@ -183,6 +183,8 @@ namespace UnityEngine.UI
             }
         }
 
+        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
+
         public void OnPointerClick(PointerEventData eventData)
         {
             isOn = !isOn;

@@ -93,7 +93,7 @@ public class OnFootTests : GameTest
         Assert.Equal("AssaultRifle Lv0", Texts(screen, "HaveText").Single());
         Assert.Equal(new[] { "Turn", "Aim", "Throw", "Fire", "Move" }, Controls(screen));
         Assert.Same(Find<ArmManager>().RightHandPos, rifle.transform.parent);
-        Assert.Equal(new Vector2(200, 200), SiteManager.Ins.myRect.sizeDelta);
+        Assert.EndsWith(" size 178x178", Lines(screen, "image", "Site").Single());
 
         Drop(ItemType.Katana, David.position + new Vector3(0, 0, 3));
         TakeFirst();
@@ -101,6 +101,7 @@ public class OnFootTests : GameTest
 
         Assert.Equal("Katana Lv0", Texts(screen, "HaveText").Single());
         Assert.Equal(new[] { "Turn", "Throw", "Attack", "Move" }, Controls(screen));
+        Assert.EndsWith(" size 533x533", Lines(screen, "image", "Site").Single());
         Assert.Same(Arms.Ins.transform, rifle.transform.parent);
         Assert.InRange(rifle.transform.position.y, 0, 0.2f);
     }
@@ -130,12 +131,13 @@ public class OnFootTests : GameTest
         string aimed = Play("down Aim", "wait 1", "screen");
 
         Assert.Equal(10, MainCamera.fieldOfView, 0.1f);
-        Assert.Equal(1, SniperMask.Ins.A.color.a);
+        Assert.EndsWith(" size 1706x960", Lines(aimed, "image", "ScopeA").Single());
+        Assert.EndsWith(" size 1706x960", Lines(aimed, "image", "ScopeD").Single());
         Assert.Equal(new[] { "Aim", "Fire" }, Controls(aimed));
 
         string released = Play("up Aim", "wait 1", "screen");
         Assert.Equal(60, MainCamera.fieldOfView, 0.1f);
-        Assert.Equal(0, SniperMask.Ins.A.color.a);
+        Assert.Empty(Lines(released, "image", "ScopeA").Concat(Lines(released, "image", "ScopeD")));
         Assert.Equal(new[] { "Turn", "Aim", "Throw", "Fire", "Move" }, Controls(released));
     }
 

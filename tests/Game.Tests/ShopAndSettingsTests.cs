@@ -114,10 +114,12 @@ public class ShopAndSettingsTests : GameTest
             Assert.EndsWith(" on", Lines(open, "image", on).Single());
         Assert.Equal(16, open.Split('\n').Count(l => l.StartsWith("image ") && l.Split(' ')[1].Contains('.') && l.EndsWith(" off")));
 
-        string changed = Play("click Sea.High", "click Shadow.High", "click Sky.Low", "click Resolution.Full", "click CityLodLevel.High",
+        string changed = Play("click Sea.High", "click Sea.High", "click Shadow.High", "click Sky.Low", "click Resolution.Full", "click CityLodLevel.High",
             "click EnemyAmount.High", "click ItemAmount.Low", "click Rag.Low", "click EnemyLodLevel.High", "wait 0.1", "screen");
         Assert.EndsWith(" off", Lines(changed, "image", "Resolution.High").Single());
         Assert.EndsWith(" on", Lines(changed, "image", "Resolution.Full").Single());
+        Assert.EndsWith(" off", Lines(changed, "image", "Sea.Low").Single());
+        Assert.EndsWith(" on", Lines(changed, "image", "Sea.High").Single());
         Assert.Single(Lines(changed, "object", "WaterPro"));
         Assert.Empty(Lines(changed, "object", "WaterBasic"));
         Assert.Equal((1920, 1080), (UnityEngine.Screen.width, UnityEngine.Screen.height));
@@ -285,17 +287,19 @@ public class ShopAndSettingsTests : GameTest
     }
 
     [Fact]
-    public void TheMaskPanelFadesInAndOut()
+    public void TheShopAndSettingsDimTheGameBehindTheirPanelsWithTheMaskThatFadesOutOnClose()
     {
-        var mask = Find<MaskPanel>();
-        mask.Show(true);
-        Play("wait 1");
-        Assert.True(mask.Panel.gameObject.activeSelf);
-        Assert.Equal(mask.ShowColor, mask.Panel.color);
-        mask.Show(false);
-        Play("wait 0.1");
-        Assert.InRange(mask.Panel.color.a, 0.01f, 0.55f);
-        Play("wait 1");
-        Assert.False(mask.Panel.gameObject.activeSelf);
+        foreach (var (open, panel, close) in new[] { ("Shop", "ItemPanel", "ShopClose"), ("Setting", "SettingPanel", "SettingClose") })
+        {
+            string[] shown = Play("wait 1", "click " + open, "wait 1", "screen").Split('\n');
+            int mask = Array.FindIndex(shown, l => l.StartsWith("image MaskPanel "));
+            Assert.EndsWith(" size 1706x960", shown[mask]);
+            Assert.True(mask < Array.FindIndex(shown, l => l.StartsWith("image " + panel + " ")));
+            Assert.Equal(Find<MaskPanel>().ShowColor, Find<MaskPanel>().Panel.color);
+
+            Play("click " + close, "wait 0.1");
+            Assert.InRange(Find<MaskPanel>().Panel.color.a, 0.01f, 0.55f);
+            Assert.Empty(Lines(Play("wait 1", "screen"), "image", "MaskPanel"));
+        }
     }
 }
