@@ -433,7 +433,8 @@ public static class MainScene
             go.AddComponent<NavMeshAgent>();
         }
         go.AddComponent<AudioSource>();
-        Box(go, new Vector3(0, size.y / 2, 0), size);
+        // The shark's pivot is its head, from which its body trails.
+        Box(go, new Vector3(0, size.y / 2, type == EnemyType.Shark ? -size.z / 2 : 0), size);
         go.AddComponent<LangText>().key = n;
 
         var animObj = Obj(n + "Anim", go.transform);

@@ -1,6 +1,7 @@
 // The Unity stand-in: a plain animator for the game's scripts. Its controller is the project's animation data:
 // states entered by a trigger or while a bool is true, with a length, timed events and state machine
-// behaviours; with root motion, a sideways and a forward float move the transform.
+// behaviours; with root motion, a sideways and a forward float move the transform, through its character
+// controller where it has one.
 using System.Collections.Generic;
 using UnityStandIn;
 
@@ -103,7 +104,10 @@ namespace UnityEngine
                     r.y = 0;
                     float fb = c.forwardParameter != null ? GetFloat(c.forwardParameter) : 0;
                     float lr = c.sidewaysParameter != null ? GetFloat(c.sidewaysParameter) : 0;
-                    transform.position += (f.normalized * fb + r.normalized * lr) * c.moveSpeed * dt;
+                    Vector3 move = (f.normalized * fb + r.normalized * lr) * c.moveSpeed * dt;
+                    CharacterController cc = GetComponent<CharacterController>();
+                    if (cc != null && cc.Live) cc.Move(move);
+                    else transform.position += move;
                 }
                 UpdateStates(c, dt);
             }

@@ -1,6 +1,6 @@
 // The Unity stand-in: simple physics for the game's scripts. Colliders are axis-aligned boxes; rays hit the
-// nearest one; each step moves the rigid bodies, pushes them out of the colliders that no moving body carries
-// and sends the trigger and collision messages.
+// nearest one; each step moves the rigid bodies, pushes them out of the other colliders, still or moving, and
+// sends the trigger and collision messages; a character controller stops at solid colliders.
 using System.Collections.Generic;
 using System.Linq;
 using UnityStandIn;
@@ -63,8 +63,32 @@ namespace UnityEngine
         public Vector3 center = new Vector3(0, 1, 0);
         public float radius = 0.5f;
         public float height = 2;
+        public float stepOffset = 0.3f;
 
         public override Bounds bounds => new Bounds(transform.TransformPoint(center), new Vector3(radius * 2, height, radius * 2));
+
+        /// <summary>Moves along x, then along z, and takes back a move that enters a solid collider it wasn't in,
+        /// unless it steps over it: so it stops at a wall and slides along it.</summary>
+        internal void Move(Vector3 motion)
+        {
+            foreach (Vector3 step in new[] { new Vector3(motion.x, 0, 0), new Vector3(0, 0, motion.z) })
+            {
+                if (step == Vector3.zero) continue;
+                Bounds before = bounds;
+                transform.position += step;
+                Bounds after = bounds;
+                foreach (Collider c in Host.Colliders)
+                {
+                    if (c == this || !c.Live || c.isTrigger || c.transform.IsChildOf(transform)) continue;
+                    Bounds b = c.bounds;
+                    if (b.max.y > before.min.y + stepOffset && Physics.Overlap(after, b) && !Physics.Overlap(before, b))
+                    {
+                        transform.position -= step;
+                        break;
+                    }
+                }
+            }
+        }
     }
 
     public class Rigidbody : Component
@@ -233,18 +257,22 @@ namespace UnityEngine
                 b.transform.rotation = r;
             }
 
-            var still = Host.Colliders.Where(c => c.Live && (c.attachedRigidbody == null || !c.attachedRigidbody.Moving)).ToList();
+            var others = Host.Colliders.Where(c => c.Live).ToList();
             var seenTriggers = new HashSet<(Collider, Collider)>();
             var seenContacts = new HashSet<(Collider, Collider)>();
+            var met = new HashSet<Rigidbody>();
             foreach (Rigidbody b in bodies)
             {
                 if (!b.Moving) continue;
+                met.Add(b);
                 foreach (Collider c in b.GetComponentsInChildren<Collider>())
                 {
                     if (!c.Live || c.attachedRigidbody != b) continue;
-                    foreach (Collider s in still)
+                    foreach (Collider s in others)
                     {
-                        if (!c.Live || !s.Live) continue;
+                        // A pair of moving bodies meets once; the parts of one rag doll don't meet.
+                        Rigidbody o = s.attachedRigidbody;
+                        if (!c.Live || !s.Live || o != null && (met.Contains(o) || Joined(o, b))) continue;
                         Bounds cb = c.bounds, sb = s.bounds;
                         cb.extents += Vector3.one * 0.005f;
                         if (!cb.Intersects(sb)) continue;
@@ -255,16 +283,18 @@ namespace UnityEngine
                             if (triggers.Add(pair))
                             {
                                 Send(c.gameObject, b.gameObject, "OnTriggerEnter", s);
-                                Send(s.gameObject, null, "OnTriggerEnter", c);
+                                Send(s.gameObject, o?.gameObject, "OnTriggerEnter", c);
                             }
                             continue;
                         }
-                        PushOut(b, c, s, dt);
+                        // Of two moving bodies, the lighter gives way.
+                        if (o != null && o.Moving && o.mass < b.mass) PushOut(o, s, c, dt);
+                        else PushOut(b, c, s, dt);
                         seenContacts.Add(pair);
                         if (contacts.Add(pair))
                         {
                             Send(c.gameObject, b.gameObject, "OnCollisionEnter", new Collision { collider = s });
-                            Send(s.gameObject, null, "OnCollisionEnter", new Collision { collider = c });
+                            Send(s.gameObject, o?.gameObject, "OnCollisionEnter", new Collision { collider = c });
                         }
                     }
                 }
@@ -276,10 +306,28 @@ namespace UnityEngine
                 if (!pair.Item1.destroyed && !pair.Item2.destroyed)
                 {
                     Send(pair.Item1.gameObject, pair.Item1.attachedRigidbody?.gameObject, "OnTriggerExit", pair.Item2);
-                    Send(pair.Item2.gameObject, null, "OnTriggerExit", pair.Item1);
+                    Send(pair.Item2.gameObject, pair.Item2.attachedRigidbody?.gameObject, "OnTriggerExit", pair.Item1);
                 }
             }
             contacts.IntersectWith(seenContacts);
+        }
+
+        /// <summary>Whether the two bodies are one, or parts of one: under the same outermost body.</summary>
+        static bool Joined(Rigidbody a, Rigidbody b) => Outermost(a) == Outermost(b);
+
+        static Rigidbody Outermost(Rigidbody b)
+        {
+            for (Transform t = b.transform.parent; t != null; t = t.parent)
+                b = t.gameObject.GetComponent<Rigidbody>() ?? b;
+            return b;
+        }
+
+        /// <summary>Whether the boxes overlap by more than a touch along every axis.</summary>
+        internal static bool Overlap(Bounds a, Bounds b)
+        {
+            for (int axis = 0; axis < 3; axis++)
+                if (Get(a.max, axis) <= Get(b.min, axis) + 0.001f || Get(b.max, axis) <= Get(a.min, axis) + 0.001f) return false;
+            return true;
         }
 
         static int Depth(Rigidbody b)
@@ -289,19 +337,20 @@ namespace UnityEngine
             return d;
         }
 
-        /// <summary>Pushes the body out along the shallowest axis, stops it along that axis and rubs it along the others
-        /// in proportion to the push (Coulomb friction).</summary>
+        /// <summary>Pushes the body out along the shallowest axis, never down into a collider that bears it, stops it
+        /// along that axis and rubs it along the others in proportion to the push (Coulomb friction).</summary>
         static void PushOut(Rigidbody b, Collider c, Collider s, float dt)
         {
             Bounds cb = c.bounds, sb = s.bounds;
             float best = float.MaxValue;
             Vector3 push = Vector3.zero;
+            bool? borne = null;
             for (int axis = 0; axis < 3; axis++)
             {
                 float up = Get(sb.max, axis) - Get(cb.min, axis);
                 float down = Get(cb.max, axis) - Get(sb.min, axis);
                 if (up < best) { best = up; push = Vector3.zero; Set(ref push, axis, up); }
-                if (down < best) { best = down; push = Vector3.zero; Set(ref push, axis, -down); }
+                if (down < best && (axis != 1 || !(borne ??= Borne(b, cb, s)))) { best = down; push = Vector3.zero; Set(ref push, axis, -down); }
             }
             if (best <= 0) return;
             b.transform.position += push;
@@ -321,6 +370,21 @@ namespace UnityEngine
             float rub = Friction * (Mathf.Max(-into, 0) + gravity.magnitude * dt);
             b.velocity = v - Rub(along, rub) - Rub(rolling, rub * Rolling);
             if (n.y > 0.5f) b.angularVelocity *= Mathf.Clamp01(1 - 5 * dt);
+        }
+
+        /// <summary>Whether a solid collider other than s bears the box: its top lies at the box's bottom or in its lower half.</summary>
+        static bool Borne(Rigidbody b, Bounds cb, Collider s)
+        {
+            foreach (Collider x in Host.Colliders)
+            {
+                if (x == s || !x.Live || x.isTrigger) continue;
+                Bounds xb = x.bounds;
+                if (xb.max.y < cb.min.y - 0.01f || xb.max.y >= cb.center.y || xb.max.x <= cb.min.x || xb.min.x >= cb.max.x
+                    || xb.max.z <= cb.min.z || xb.min.z >= cb.max.z) continue;
+                Rigidbody o = x.attachedRigidbody;
+                if (o == null || !Joined(o, b)) return true;
+            }
+            return false;
         }
 
         static Vector3 Rub(Vector3 slide, float rub) => slide.magnitude <= rub ? slide : slide.normalized * rub;

@@ -97,6 +97,13 @@ namespace UnityEngine
             if (dir.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(dir, worldUp);
         }
 
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.parent)
+                if (t == parent) return true;
+            return false;
+        }
+
         public Vector3 TransformPoint(Vector3 p) => position + rotation * p;
         public Vector3 InverseTransformPoint(Vector3 p) => Quaternion.Inverse(rotation) * (p - position);
 

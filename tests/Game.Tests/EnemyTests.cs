@@ -84,6 +84,20 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void ASharkComingStraightAlongItsLengthReachesDavidAndBites()
+    {
+        Enemy shark = Put(EnemyType.Shark, 0, -30);
+        shark.transform.SetPositionY(3);
+        float least = DavidController.Ins.Hp;
+        for (int i = 0; i < 150; i++)
+        {
+            Play("wait 0.1");
+            least = Mathf.Min(least, DavidController.Ins.Hp);
+        }
+        Assert.InRange(least, 0, 100 - shark.Power + 0.5f);
+    }
+
+    [Fact]
     public void AnIdleEnemyWalksUntilHurtThenChasersHitDavidAtMostOnceASecond()
     {
         Enemy giraffe = Put(EnemyType.Giraffe, 0.6f, 8);
@@ -191,6 +205,22 @@ public class EnemyTests : GameTest
         Assert.Single(Lines(Screen(), "object", "Explosion"));
         Assert.All(new[] { target, around[0], around[1] }, e => Assert.Equal(e.MaxDurability - 100, e.Durability, 2));
         Assert.Equal(around[2].MaxDurability, around[2].Durability);
+    }
+
+    [Fact]
+    public void ARocketExplodesOnASharkItReachesAndHurtsItByItsPower()
+    {
+        Drop(ItemType.RocketLauncher);
+        Enemy shark = Put(EnemyType.Shark, 0.6f, 20, 30);
+        shark.transform.SetPositionY(1.5f);
+        shark.transform.rotation = Quaternion.Euler(0, 180, 0);
+        Play("wait 0.3", "down Fire", "wait 0.2", "up Fire");
+        Assert.Contains(shark, SiteManager.Ins.GetLockedEnemys().Values);
+
+        Play("wait 0.5");
+        Assert.Empty(Lines(Screen(), "object", "RocketAmmo(Clone)"));
+        Assert.InRange(Vector3.Distance(Find<World>().transform.Find("Explosion").position, shark.transform.position), 0, 3);
+        Assert.Equal(shark.MaxDurability - 100, shark.Durability, 2);
     }
 
     [Fact]

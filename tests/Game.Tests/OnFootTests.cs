@@ -58,14 +58,17 @@ public class OnFootTests : GameTest
     }
 
     [Fact]
-    public void TheCameraFollowsDavidAndAWallBehindHimPullsItIn()
+    public void TheCameraFollowsDavidTheBuildingStopsHimHeWalksAlongItAndBehindHimItPullsTheCameraIn()
     {
         Play("drag Move 0 150", "wait 5", "wait 0.1");
         Assert.Equal(David.position.z - 3.5f, MainCamera.transform.position.z, 0.6f);
 
         Play("wait 5.5", "drop Move", "wait 1");
-        Assert.InRange(David.position.z, 51, 54);
-        Assert.Equal(50, MainCamera.transform.position.z, 0.1f);
+        Assert.Equal(29.7f, David.position.z, 0.01f);
+
+        Play("drag Move 100 0", "wait 1", "drop Move", "click Turn", "wait 1");
+        Assert.InRange(David.position.x, 2, 4);
+        Assert.Equal(30, MainCamera.transform.position.z, 0.1f);
     }
 
     [Fact]

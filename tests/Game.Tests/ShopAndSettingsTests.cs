@@ -239,7 +239,7 @@ public class ShopAndSettingsTests : GameTest
         var rocket = UnityEngine.Object.Instantiate(Find<PrefabManager>().RocketAmmo, new Vector3(0, 50, 0), Quaternion.Euler(-90, 0, 0));
         rocket.transform.SetParent(Find<World>().transform);
         Find<DavidController>().Hp = 30;
-        Play("drag Move 0 150", "wait 1", "drop Move");
+        Play("drag Move 150 0", "wait 1", "drop Move");
         Assert.True(Find<DavidController>().transform.position.magnitude > 1);
         Assert.NotEmpty(Find<World>().GetComponentsInChildren<DeadLock>());
 

@@ -193,7 +193,7 @@ public class VehicleTests : GameTest
     }
 
     [Fact]
-    public void OnlyAVehicleFasterThanSevenMetresASecondRunsOverAnEnemySlowerItStops()
+    public void OnlyAVehicleFasterThanSevenMetresASecondRunsOverAnEnemySlowerItStopsAndCrowdingEnemiesDontPushItIntoTheGround()
     {
         foreach (var (speed, hurt) in new[] { (6.8f, false), (7.4f, true) })
         {
@@ -213,6 +213,11 @@ public class VehicleTests : GameTest
             {
                 Assert.Equal(0, damage);
                 Assert.True(scooter.rigid.velocity.magnitude < 0.5f);
+
+                Place(EnemyType.Creature, scooter.transform.position);
+                Play("wait 3");
+                Assert.Equal(0, scooter.transform.position.y, 0.05f);
+                Assert.Equal(scooter, DavidController.Ins.currentVehicle);
             }
         }
     }

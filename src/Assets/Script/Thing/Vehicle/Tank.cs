@@ -41,7 +41,7 @@ public class Tank : Vehicle {
 		if (!FireInterval.IsTimeHasCome (0)) {
 			return;
 		}
-		Vector3 firePos = transform.position + transform.up * 2.5f + transform.forward * 4f;
+		Vector3 firePos = transform.position + transform.up * 2.5f + transform.forward * 4.5f;
 		Dictionary<string, Enemy> dic = SiteManager.Ins.GetLockedEnemys ();
 		if (dic != null && dic.Count > 0) {
 			foreach (KeyValuePair<string, Enemy> item in dic) {
