@@ -270,12 +270,13 @@ namespace UnityEngine
                     if (!c.Live || c.attachedRigidbody != b) continue;
                     foreach (Collider s in others)
                     {
-                        // A pair of moving bodies meets once; the parts of one rag doll don't meet.
-                        Rigidbody o = s.attachedRigidbody;
-                        if (!c.Live || !s.Live || o != null && (met.Contains(o) || Joined(o, b))) continue;
+                        if (!c.Live || !s.Live) continue;
                         Bounds cb = c.bounds, sb = s.bounds;
                         cb.extents += Vector3.one * 0.005f;
                         if (!cb.Intersects(sb)) continue;
+                        // A pair of moving bodies meets once; the parts of one rag doll don't meet.
+                        Rigidbody o = s.attachedRigidbody;
+                        if (o != null && (met.Contains(o) || Joined(o, b))) continue;
                         var pair = (c, s);
                         if (c.isTrigger || s.isTrigger)
                         {
