@@ -254,13 +254,14 @@ public class EnemyTests : GameTest
 
         Play("wait 1.5");
         Assert.True(rag.Locked);
+        Mesh baked = rag.mf.sharedMesh;
         Assert.NotNull(rag.GetComponent<Rigidbody>());
         Assert.Contains("Hyena LOD", Lines(Screen(), "object", "HyenaRag").Single());
         Assert.Empty(Lines(Screen(), "text", "Coin(Clone)"));
         Play("wait 1");
         Assert.EndsWith("Money 100", Lines(Screen(), "text", "Money")[0]);
         Play("wait 2");
-        Assert.True(rag == null);
+        Assert.True(rag == null && baked == null);
     }
 
     [Fact]

@@ -11,7 +11,7 @@ public class DamageTextScript : MonoBehaviour
     public void Initialize(Transform _t,float value) {
         text.text = value.ToString("f1");
         p = _t.position;
-        p += new Vector3((Random.value - 1) * 0.5f, (Random.value - 1f) * 0.5f, (Random.value - 1f) * 0.5f);
+        p += new Vector3(Random.value - 0.5f, Random.value - 0.5f, Random.value - 0.5f);
         StartCoroutine(FadeOut());
     }
     private void Update() {

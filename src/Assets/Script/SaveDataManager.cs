@@ -55,6 +55,7 @@ public class SaveDataManager
 		if (saveData.CleardMission < missionId) {
 			saveData.CleardMission = missionId;
 		}
+		Save ();
 	}
 
 	public static void GetCleardMission ()

@@ -48,7 +48,7 @@ public class DeadLock : MonoBehaviour
         // Pass to meshfilter
         mf.mesh = m;
 
-        Material mt = smr.material;
+        Material mt = smr.sharedMaterial;
 
         GameObject obj = smr.gameObject;
         smr.enabled = false;
@@ -91,5 +91,10 @@ public class DeadLock : MonoBehaviour
         Destroy(this.gameObject);
 
 
+    }
+
+    void OnDestroy()
+    {
+        if (Locked) Destroy(mf.sharedMesh);
     }
 }

@@ -146,7 +146,7 @@ public class SharkBehaviour : MonoBehaviour {
 		flatDestination.Normalize ();
 		flatDestination *= 3 + UnityEngine.Random.value*8f;
 		
-		Vector3 randPos =flatDestination;
+		Vector3 randPos =transform.position + flatDestination;
 		
 		return randPos;
 

@@ -33,6 +33,8 @@ public class TankAmmo : MonoBehaviour
 
     public void Bomb()
     {
+        if (!enabled) return;
+        enabled = false;
         ex.SetActive(true);
         ex.transform.SetParent(World.Ins.transform);
         ex.transform.position = transform.position;

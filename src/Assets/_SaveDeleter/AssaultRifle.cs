@@ -66,6 +66,7 @@ public class AssaultRifle : Arm
         if (Durability < UseDurability)
         {
             InputProxy.Ins.InputFire(false);
+            return;
         }
         if (!FireInterval.IsTimeHasCome(Time.deltaTime)) return;
 

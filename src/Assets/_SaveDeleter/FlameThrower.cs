@@ -63,6 +63,7 @@ public class FlameThrower : Arm
         if (Durability < UseDurability)
         {
             InputProxy.Ins.InputFire(false);
+            return;
         }
         if (!FireInterval.IsTimeHasCome(Time.deltaTime)) return;
 

@@ -57,6 +57,7 @@ public class Revolver : Arm
         if (Durability < UseDurability)
         {
             InputProxy.Ins.InputFire(false);
+            return;
         }
         if (!FireInterval.IsTimeHasCome(Time.deltaTime)) return;
 

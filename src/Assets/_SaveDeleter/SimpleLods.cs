@@ -33,9 +33,9 @@ public class SimpleLods : MonoBehaviour
 
             if (lastNear == a.near) return;
 
-            if (mf.mesh != a.mesh)
+            if (mf.sharedMesh != a.mesh)
             {
-                mf.mesh = a.mesh;
+                mf.sharedMesh = a.mesh;
                 lastNear = a.near;
             }
         }

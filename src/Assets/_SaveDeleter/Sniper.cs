@@ -68,6 +68,7 @@ public class Sniper : Arm
         if (Durability < UseDurability)
         {
             InputProxy.Ins.InputFire(false);
+            return;
         }
         if (!FireInterval.IsTimeHasCome(Time.deltaTime)) return;
 

@@ -64,6 +64,7 @@ public class Taser : Arm
         if (Durability < UseDurability)
         {
             InputProxy.Ins.InputFire(false);
+            return;
         }
         if (!FireInterval.IsTimeHasCome(Time.deltaTime)) return;
 

@@ -56,7 +56,7 @@ public class ThingManager : SingletonMonoBehaviour<ThingManager>
                 Thing thing = item.Value;
                 Vector3 pos = thing.transform.position;
                 thing.DistanceWIthDavid = SingletonMonoBehaviour<DavidController>.Ins.GetDistance(thing.transform.position);
-                thing.DistanceWIthLeapCamera = SingletonMonoBehaviour<DavidController>.Ins.GetDistance(thing.transform.position);
+                thing.DistanceWIthLeapCamera = SingletonMonoBehaviour<LerpCamera>.Ins.GetDistance(thing.transform.position);
 
                 //Check InCamera
                 thing.InCamera = false;

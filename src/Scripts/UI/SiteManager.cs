@@ -154,6 +154,7 @@ public class SiteManager : SingletonMonoBehaviour<SiteManager>
         // 내적의 비율만을 구한다.
         // 즉, 실제 내적 값을 벡터 P1P2의 길이의 제곱으로 나눈다.
         var r = (p1p2.x * (p - p1).x + 
+            p1p2.y * (p - p1).y + 
             p1p2.z * (p - p1).z) / p1p2.sqrMagnitude;
 
         // 네 번째 인자로 isSegment를 넘겨주었고 그 값이 true일 때만

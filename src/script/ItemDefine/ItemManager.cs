@@ -86,11 +86,11 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
                 vehicles.RemoveAt(0);
             }
             else {
-                if (vehicles[1] != null && vehicles[1].gameObject != null)
+                if (vehicles[0] != null && vehicles[0].gameObject != null)
                 {
-                    Destroy(vehicles[1].gameObject);
+                    Destroy(vehicles[0].gameObject);
                 }
-                vehicles.RemoveAt(1);
+                vehicles.RemoveAt(0);
             }
         }
     }

@@ -152,9 +152,9 @@ public class DavidController : SingletonMonoBehaviour<DavidController>
             var bloodPos = transform.position;
             bloodPos.y++;
             var RV1 = Random.value - 0.5f;
-            bloodPos.x += RV1;
+            bloodPos.x += Random.value - 0.5f;
             bloodPos.y += RV1;
-            bloodPos.z += RV1;
+            bloodPos.z += Random.value - 0.5f;
 
             GameObject go = Instantiate(SingletonMonoBehaviour<PrefabManager>.Ins.Blood, bloodPos, Quaternion.identity);
             var de = Instantiate(SingletonMonoBehaviour<PrefabManager>.Ins.DamageText).GetComponent<DamageText>();

@@ -64,9 +64,9 @@ public abstract class Enemy : Thing
         Vector3 pos = transform.position;
         pos.y += 1;
         float offset = UnityEngine.Random.value - 0.5f;
-        pos.x += offset;
+        pos.x += UnityEngine.Random.value - 0.5f;
         pos.y += offset;
-        pos.z += offset;
+        pos.z += UnityEngine.Random.value - 0.5f;
         GameObject bloodEffect = Instantiate(SingletonMonoBehaviour<PrefabManager>.Ins.Blood, pos, Quaternion.identity);
         enemyAnim.SetAnim(EnemyAnimType.Hit);
         if (ChangeDurability(-value))
@@ -140,7 +140,7 @@ public abstract class Enemy : Thing
         }
         else
         {
-            Vector3 dir = SingletonMonoBehaviour<DavidController>.Ins.transform.forward - SingletonMonoBehaviour<DavidController>.Ins.transform.position;
+            Vector3 dir = transform.position - SingletonMonoBehaviour<DavidController>.Ins.transform.position;
             Rigidbody[] rbs = RagBody.GetComponentsInChildren<Rigidbody>(true);
             foreach (Rigidbody rb in rbs)
             {
