@@ -86,10 +86,6 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
                 vehicles.RemoveAt(0);
             }
             else {
-                if (vehicles[0] != null && vehicles[0].gameObject != null)
-                {
-                    Destroy(vehicles[0].gameObject);
-                }
                 vehicles.RemoveAt(0);
             }
         }
