@@ -18,6 +18,7 @@ public class BaseInputDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
 	public RectTransform m_DraggingPlane;
 	public bool holding = false;
+	public int holdingPointerId;
 
 	public Vector3 bufRotatePos = Vector3.zero;
 
@@ -51,6 +52,7 @@ public class BaseInputDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 			m_DraggingPlane = canvas.transform as RectTransform;
 		}
 
+		holdingPointerId = eventData.pointerId;
 		SetDraggedPosition(eventData, true);
 
 		holding = true;
@@ -58,7 +60,7 @@ public class BaseInputDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 	
 	public void OnDrag(PointerEventData data)
 	{
-		if(InputOutsideImg_Obj == null) { return; }
+		if(InputOutsideImg_Obj == null || data.pointerId != holdingPointerId) { return; }
 
 		SetDraggedPosition(data);
 	}
@@ -78,6 +80,7 @@ public class BaseInputDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 	
 	public void OnEndDrag(PointerEventData eventData)
 	{
+		if(eventData.pointerId != holdingPointerId) { return; }
 		holding = false;
 
 		if(InputCenterImg_Obj != null) {

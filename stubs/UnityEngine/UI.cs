@@ -54,6 +54,7 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
+        public int pointerId;
         public Vector2 position;
         public Vector2 delta;
         public GameObject pointerEnter;
