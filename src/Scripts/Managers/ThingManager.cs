@@ -70,7 +70,7 @@ public class ThingManager : SingletonMonoBehaviour<ThingManager>
 
                 //Check InSite
                 thing.InSite = false;
-                if (thing.InCamera && thing.thingType == ThingType.Null)
+                if (thing.InCamera && thing.thingType == ThingType.Enemy)
                 {
                     foreach (Transform t in thing.InSitePosList)
                     {
